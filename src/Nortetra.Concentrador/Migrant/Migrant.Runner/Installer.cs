@@ -19,7 +19,7 @@ namespace Migrant.Runner
                 }
                 else
                 {
-                    RunCommandLine();
+                    RunCommandLine(args);
                 }
             }
             catch(Exception e)
@@ -35,8 +35,9 @@ namespace Migrant.Runner
             Application.Run(new ScriptRunnerMainForm());
         }
 
-        private static void RunCommandLine()
+        private static void RunCommandLine(string[] args)
         {
+            ScriptRunnerMainForm.Run(args[0], Console.WriteLine);
         }
     }
 }

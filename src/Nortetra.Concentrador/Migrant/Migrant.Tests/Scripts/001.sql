@@ -1,0 +1,1 @@
+create table if not exists migrant (id int unique);

@@ -1,0 +1,1 @@
+insert into migrant values (1) on conflict do nothing;
