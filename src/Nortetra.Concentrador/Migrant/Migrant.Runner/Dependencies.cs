@@ -15,8 +15,7 @@ namespace Migrant.Runner
                 var filename = $"{name}.dll";
                 if (Exists(filename))
                 {
-                    var assemblyArray = RetrieveBinary(filename);
-                    return System.Reflection.Assembly.Load(assemblyArray);
+                    return System.Reflection.Assembly.Load(RetrieveBinary(filename));
                 }
 
                 return null;
@@ -29,8 +28,7 @@ namespace Migrant.Runner
             {
                 var manifestResourceNames = a.GetManifestResourceNames();
                 
-                var exists = manifestResourceNames.Any(m => m.EndsWith(filename));
-                if (exists) return true;
+                if (manifestResourceNames.Any(m => m.EndsWith(filename))) return true;
             }
 
             return false;
@@ -50,8 +48,7 @@ namespace Migrant.Runner
                     using (var ms = new System.IO.MemoryStream())
                     {
                         st.CopyTo(ms);
-                        var array = ms.ToArray();
-                        return array;
+                        return ms.ToArray();
                     }
                 }
             }
